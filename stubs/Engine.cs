@@ -82,7 +82,7 @@ namespace UnityEngine
             map[original.transform] = copy.transform;
             foreach (var c in original.components.Skip(1))
                 map[c] = copy.Add((Component)Activator.CreateInstance(c.GetType()));
-            foreach (var child in Enumerable.Range(0, original.transform.childCount).Select(original.transform.GetChild))
+            foreach (var child in original.transform.children)
                 CloneTree(child.gameObject, copy.transform, map);
             return copy;
         }

@@ -33,20 +33,13 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            if (obj is GameObject go)
+            var go = (GameObject)obj;
+            go.transform.SetParent(null);
+            foreach (var t in go.transform.Hierarchy().ToList())
             {
-                go.transform.SetParent(null);
-                foreach (var t in go.transform.Hierarchy().ToList())
-                {
-                    Engine.scene.Remove(t.gameObject);
-                    t.gameObject.destroyed = true;
-                    t.gameObject.components.ForEach(c => c.destroyed = true);
-                }
-            }
-            else if (obj is Component c)
-            {
-                c.destroyed = true;
-                c.gameObject.components.Remove(c);
+                Engine.scene.Remove(t.gameObject);
+                t.gameObject.destroyed = true;
+                t.gameObject.components.ForEach(c => c.destroyed = true);
             }
         }
 
@@ -114,11 +107,10 @@ namespace UnityEngine
     /// <summary>Position is the parent's position plus a local offset; there is no rotation or scale.</summary>
     public class Transform : Component
     {
-        readonly List<Transform> children = new List<Transform>();
+        internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
         public Transform parent { get; private set; }
         public Transform root => parent == null ? this : parent.root;
-        public int childCount => children.Count;
 
         public Vector3 position
         {
