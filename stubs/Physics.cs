@@ -60,7 +60,6 @@ namespace UnityEngine
     {
         public Vector3 point;
         public Transform transform;
-        public Collider collider;
     }
 
     public struct LayerMask
@@ -82,7 +81,7 @@ namespace UnityEngine
                 if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.Hit(ray, out var distance, out var point) && distance <= maxDistance)
                 {
                     maxDistance = distance;
-                    hit = new RaycastHit { point = point, transform = c.transform, collider = c };
+                    hit = new RaycastHit { point = point, transform = c.transform };
                     found = true;
                 }
             return found;
