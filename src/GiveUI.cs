@@ -30,7 +30,7 @@ public class GiveUI : MonoBehaviour
         // The giver is always re-read as the current player, so from is set even if no selection
         // was made first.
         from = TurnManager.GetPlayer();
-        return from.GetResource(resource) >= amount;
+        return amount >= 0 && from.GetResource(resource) >= amount;
     }
 
     public void Ok()
