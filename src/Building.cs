@@ -41,7 +41,7 @@ public class Building : Owned
         owner = TurnManager.GetPlayer();
 
         var parent = GameObject.Find("Alert Canvas").transform.GetChild(0);
-        Instantiate(uiPrefab, parent.transform).GetComponent<ProductionPanel>().Setup(this);
+        Instantiate(uiPrefab, parent).GetComponent<ProductionPanel>().Setup(this);
     }
 
     private void Update()
