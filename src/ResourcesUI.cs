@@ -50,7 +50,7 @@ public class ResourcesUI : Owned
         {
             if (owner == TurnManager.GetPlayer())
             {
-                rt.anchoredPosition = new Vector2(0, 0);
+                rt.anchoredPosition = Vector2.zero;
             }
             else if (owner == TurnManager.GetNextPlayer())
             {
